@@ -172,7 +172,7 @@ public class BlockAnimationController : MonoBehaviour
         }
 
         // Sound
-        if(animationData.Sound == Enums.BlockAnimationSound.BlockMove)
+        if(animationData.Sound == (int)Enums.BlockAnimationSound.BlockMove)
         {
             AudioManager.instance.PlayOneShot("BlocksMoving");
         }

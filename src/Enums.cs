@@ -62,6 +62,12 @@ public static class Enums
         Fall
     }
 
+    public enum BlockAnimationSound
+    {
+        None,
+        BlockMove
+    }
+
 }
 
 public static class ExtensionMethods
