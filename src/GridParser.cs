@@ -19,16 +19,8 @@ public class GridParser {
     private static ObstacleData[] startingObstacles = new ObstacleData[Enums.WorldCount+1];
 
     /// <summary>
-    /// Returns the current index and advances it, and on wrap the list is reshuffled so each pass
-    /// uses a new order.
+    /// Advances the index, and on wrap the list is reshuffled so each pass uses a new order.
     /// </summary>
-    private static int GetCurrentObstacleIndex(int world)
-    {
-        int obstacleIndex = currentObstacle[world];
-        IncrementObstacleIndex(world);
-        return obstacleIndex;
-    }
-
     private static void IncrementObstacleIndex(int world)
     {
         currentObstacle[world] += 1;
@@ -53,7 +45,10 @@ public class GridParser {
             world = UnityEngine.Random.Range(0, Enums.WorldCount);
         }
         List<ObstacleData> obstacles = Obstacles[world];
-        return obstacles[GetCurrentObstacleIndex(world)];
+        // Read before advancing, since a wrap reshuffles the list.
+        ObstacleData obstacle = obstacles[currentObstacle[world]];
+        IncrementObstacleIndex(world);
+        return obstacle;
     }
 
     public static ObstacleData GetStartingObstacle(int world) {

@@ -33,12 +33,14 @@ namespace UnityEngine
         private static string pendingScene;
         private static bool loading;
         private static double physicsTime;
+        private static int frameCount;
 
         private class Routine
         {
             public MonoBehaviour owner;
             public Stack<IEnumerator> stack = new Stack<IEnumerator>();
             public bool waitsForFixedUpdate;
+            public int frame;
         }
 
         public static void Print(string line)
@@ -56,6 +58,7 @@ namespace UnityEngine
         /// </summary>
         public static void Frame()
         {
+            frameCount++;
             RunStarts();
             physicsTime += FrameTime * Time.timeScale;
             while (physicsTime >= Time.fixedDeltaTime - 1e-6)
@@ -296,6 +299,7 @@ namespace UnityEngine
                     continue;
                 }
                 r.waitsForFixedUpdate = top.Current is WaitForFixedUpdate;
+                r.frame = frameCount;
                 if (!r.owner.destroyed && r.owner.gameObject.activeInHierarchy)
                 {
                     routines.Add(r);
@@ -304,9 +308,10 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Resumes the coroutines waiting for this physics step, or for a frame after the one they yielded in.</summary>
         private static void Resume(bool fixedStep)
         {
-            var due = routines.Where(r => r.waitsForFixedUpdate == fixedStep).ToList();
+            var due = routines.Where(r => fixedStep ? r.waitsForFixedUpdate : !r.waitsForFixedUpdate && r.frame < frameCount).ToList();
             routines.RemoveAll(due.Contains);
             foreach (var r in due)
             {

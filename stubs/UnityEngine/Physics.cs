@@ -132,8 +132,9 @@ namespace UnityEngine
 
         /// <summary>
         /// Moves the bodies, then tests every pair with a body among them: a new overlap sends the
-        /// trigger or collision message to both objects, a solid overlap pushes the body out along
-        /// the shallower axis, and a solid pair that stops touching sends the exit message.
+        /// trigger message to both objects; a solid pair sends the collision message when it starts
+        /// touching and the exit message when it stops, and an overlap pushes the body out along the
+        /// shallower axis.
         /// </summary>
         internal static void Step()
         {
@@ -180,6 +181,19 @@ namespace UnityEngine
                 }
                 return;
             }
+            bool touching = overlapX > -ContactSlop && overlapY > -ContactSlop;
+            if (touching && !wasTouching)
+            {
+                contacts.Add((a, b));
+                a.SendMessage("OnCollisionEnter2D", new Collision2D { collider = b });
+                b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = a });
+            }
+            else if (!touching && wasTouching)
+            {
+                contacts.Remove((a, b));
+                a.SendMessage("OnCollisionExit2D", new Collision2D { collider = b });
+                b.SendMessage("OnCollisionExit2D", new Collision2D { collider = a });
+            }
             if (overlapping)
             {
                 var body = !bodyA.isKinematic ? bodyA : bodyB != null && !bodyB.isKinematic ? bodyB : null;
@@ -197,18 +211,6 @@ namespace UnityEngine
                         body.velocity.y = 0;
                     }
                 }
-                if (!wasTouching)
-                {
-                    contacts.Add((a, b));
-                    a.SendMessage("OnCollisionEnter2D", new Collision2D { collider = b });
-                    b.SendMessage("OnCollisionEnter2D", new Collision2D { collider = a });
-                }
-            }
-            else if (wasTouching && (overlapX < -ContactSlop || overlapY < -ContactSlop))
-            {
-                contacts.Remove((a, b));
-                a.SendMessage("OnCollisionExit2D", new Collision2D { collider = b });
-                b.SendMessage("OnCollisionExit2D", new Collision2D { collider = a });
             }
         }
     }
