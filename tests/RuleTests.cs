@@ -68,6 +68,7 @@ public class RuleTests
             var pass = Enumerable.Range(0, count).Select(_ => GridParser.GetRandomObstacle(world)).ToList();
             Assert.Equal(count, pass.Distinct().Count());
             Assert.All(pass, o => Assert.Equal((world, false), (o.World, o.IsWorldStartObstacle)));
+            Assert.Contains(pass, o => o.Blocks.Cast<BlockData>().Any(b => b != null && b.HasHoop));
         }
         for (int slot = 0; slot <= WorldCount; slot++)
         {
