@@ -289,7 +289,7 @@ public class GameScene
     };
 
     /// <summary>Sets a serialized field, private ones too, as the scene file would.</summary>
-    private static void Set(object target, string field, object value)
+    public static void Set(object target, string field, object value)
     {
         for (var type = target.GetType(); type != null; type = type.BaseType)
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -36,8 +35,7 @@ public static class Game
 
     public static object Get(object target, string field) => Program.Field(target, field);
 
-    public static void Set(object target, string field, object value) =>
-        target.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+    public static void Set(object target, string field, object value) => GameScene.Set(target, field, value);
 
     public static Vector3 At(this GameObject gameObject) => gameObject.transform.position;
 
