@@ -37,6 +37,7 @@ public class BackgroundController : MonoBehaviour
         // Enable visible world backgrouns
         Backgrounds[currentBackground].enabled = true;
         Backgrounds[newVisWorld].enabled = true;
+        Backgrounds[newVisWorld].color = new Color(Backgrounds[newVisWorld].color.r, Backgrounds[newVisWorld].color.g, Backgrounds[newVisWorld].color.b, 1);
 
         // The incoming background sorts one below the outgoing one, so the fading old image
         // reveals the new one underneath.

@@ -134,6 +134,13 @@ public class JobTests
         Game.Do("frames 40");
         Assert.True(scene.Backgrounds[visual].enabled);
         Assert.True(scene.Backgrounds[0].color.a <= 0);
+
+        scene.GameController.currentVisualWorld = 0;
+        Events.OnPlayerEnteredNewWorld();
+        Game.Do("frames 40");
+        Assert.True(scene.Backgrounds[0].enabled);
+        Assert.Equal(1f, scene.Backgrounds[0].color.a);
+        Assert.True(scene.Backgrounds[visual].color.a <= 0);
     }
 
     [Fact]
