@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 public class BlockData
@@ -15,7 +16,7 @@ public class BlockData
     public BlockData(string obstacleCode)
     {
         string[] splitObstacle = obstacleCode.Split(':');
-        if (splitObstacle.Length < 1)
+        if (splitObstacle[0].Length < 1)
         {
             Debug.LogError("Empty obstacle code!");
             return;
@@ -58,8 +59,8 @@ public class BlockData
         }
         AnimationData = new BlockAnimationData(splitObstacle[1], splitObstacle[2],
                                                     int.Parse(splitObstacle[3]),
-                                                    float.Parse(splitObstacle[4]),
-                                            splitObstacle.Length >= 6 ? float.Parse(splitObstacle[5]) : 0.0f,
+                                                    float.Parse(splitObstacle[4], CultureInfo.InvariantCulture),
+                                            splitObstacle.Length >= 6 ? float.Parse(splitObstacle[5], CultureInfo.InvariantCulture) : 0.0f,
                                                     splitObstacle[0].Contains("F"),
                                                     sound);
     }

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using System.Timers;
 using System;
+using System.Linq;
 using System.Collections.Generic;
 
 /// <summary>
@@ -112,9 +113,9 @@ public class GameController : MonoBehaviour {
         foreach (int i in hoopCountForWorld) {
             if (HoopCount == i) {
                 currentWorld += 1;
-                // Once every visual world has been used, the history restarts with only the
-                // current one so it is not picked again right away.
-                if (usedVisualWorlds.Count == Enums.WorldCount) {
+                // Once every visual world that can be drawn (1 to WorldCount - 1) has been used, the
+                // history restarts with only the current one so it is not picked again right away.
+                if (usedVisualWorlds.Count(world => world > 0) == Enums.WorldCount - 1) {
                     usedVisualWorlds.Clear();
                     usedVisualWorlds.Add(currentVisualWorld);
                 }

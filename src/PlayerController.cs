@@ -104,7 +104,10 @@ public class PlayerController : MonoBehaviour
         else
         {
             isGrounded = false;
-            framesSinceLastGrounded += 1;
+            if (framesSinceLastGrounded < int.MaxValue)
+            {
+                framesSinceLastGrounded += 1;
+            }
         }
     }
 
@@ -185,6 +188,10 @@ public class PlayerController : MonoBehaviour
 
     public void Die()
     {
+        if (!isAlive)
+        {
+            return;
+        }
         isAlive = false;
         StartCoroutine(DeathAnimation());
     }

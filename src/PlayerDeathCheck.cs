@@ -105,14 +105,13 @@ public class PlayerDeathCheck : MonoBehaviour
 
 
     public void Die() {
-        // The death sound plays on every call, before the isAlive guard.
-        AudioManager.instance.Play("PlayerDeath");
         // Several checks can report death in the same frame; this guard runs the death sequence
-        // once.
+        // and its sound once.
         if (!isAlive)
         {
             return;
         }
+        AudioManager.instance.Play("PlayerDeath");
         isAlive = false;
         StartCoroutine(DeathAnimation());
 

@@ -74,6 +74,15 @@ public class JobTests
         scene.Player.transform.position = new Vector3(before.x, -11, 0);
         Game.Do("frames 3");
         Assert.True(scene.GameOverScreen.activeSelf);
+
+        scene = Game.Load(keyboard: true);
+        Game.Do("start", "frames 20");
+        for (int spikes = 0; spikes < 2; spikes++)
+        {
+            PoolManager.Instance.GetBlockOfType(Enums.BlockType.Spike).transform.position = scene.Player.At() + new Vector3(0.8f, 0, 0);
+        }
+        Game.Do("frames 60");
+        Assert.Equal((1f, 1), (Time.timeScale, Game.Count("Player animator: PlayerDeath")));
     }
 
     [Fact]

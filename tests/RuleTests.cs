@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
@@ -40,6 +41,17 @@ public class RuleTests
         Assert.Equal((BlockAnimationType.TopDown, BlockAnimationStartTrigger.Player), Kind("G:D:C:1:1"));
         Assert.Equal(BlockAnimationType.Fall, Kind("G:F:C:1:1").Item1);
         Assert.Null(new BlockData("GH:R:F:2").AnimationData);
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var timed = new BlockData("G:R:M:2:0.5:0.25").AnimationData;
+            Assert.Equal((0.5f, 0.25f), (timed.AnimationTime, timed.AnimationDelay));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
 
         Assert.Equal(BlockType.Grass, new BlockData("X").BlockType);
         Assert.Equal((BlockAnimationType.None, BlockAnimationStartTrigger.None), Kind("G:Q:Z:1:1"));
@@ -110,6 +122,11 @@ public class RuleTests
         Events.OnHoopTouched();
         Assert.Equal(2, controller.currentWorld);
         Assert.NotEqual(0, controller.currentVisualWorld);
+
+        Game.Set(controller, "hoopCountForWorld", Enumerable.Range(11, 12).ToArray());
+        var looks = System.Threading.Tasks.Task.Run(() => Enumerable.Range(0, 12).Select(_ => { Events.OnHoopTouched(); return controller.currentVisualWorld; }).ToArray());
+        Assert.True(looks.Wait(5000));
+        Assert.All(looks.Result.Zip(looks.Result.Skip(1)), pair => Assert.NotEqual(pair.First, pair.Second));
     }
 
     [Fact]

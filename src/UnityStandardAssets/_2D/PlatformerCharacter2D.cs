@@ -62,7 +62,9 @@ namespace UnityStandardAssets._2D
             }
             // Steps since the last ground contact; canJump allows a jump while this is at most
             // MaxJumpDelay, 5 steps by default.
-            framesSinceLastGrounded++;
+            if (framesSinceLastGrounded < Int32.MaxValue) {
+                framesSinceLastGrounded++;
+            }
         }
 
         /// <summary>
