@@ -25,7 +25,6 @@ public class BackgroundController : MonoBehaviour
 
     void ChangeBackground()
     {
-        int newWorld = gameController.currentWorld;
         int newVisWorld = gameController.currentVisualWorld;
 
         // Disable previous background renderers

@@ -95,7 +95,6 @@ public class BlockAnimationController : MonoBehaviour
 
     private void OnCollisionEnter2D(Collision2D coll)
     {
-        string s = coll.gameObject.tag;
         if(!initialized)
         {
             return;

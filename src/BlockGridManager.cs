@@ -51,8 +51,8 @@ public class BlockGridManager : MonoBehaviour {
             obstacleData, 0, 0, currentVisualWorld);
         lastObstacle = obstacleScript;
         // The end row and the column just after the layout become the base for the next placement.
-        lastObstacleBlockRow = row - (obstacleData.EndOffset);
-        lastObstacleBlockColumn = xPosition + (obstacleData.Width);
+        lastObstacleBlockRow = row - obstacleData.EndOffset;
+        lastObstacleBlockColumn = xPosition + obstacleData.Width;
     }
 
     private void DeleteObstacle(Obstacle obstacle)

@@ -55,7 +55,7 @@ public class ObjectPool : MonoBehaviour
             // marked taken.
             if (pooledObjects[i] == null) 
             {
-                GameObject obj = (GameObject)Instantiate(pooledObject);
+                GameObject obj = Instantiate(pooledObject);
                 obj.SetActive(false);
                 pooledObjects[i] = new PoolObject(obj, false);
                 return pooledObjects[i].poolObject;
@@ -70,7 +70,7 @@ public class ObjectPool : MonoBehaviour
         // null.
         if (willGrow)
         {
-            GameObject obj = (GameObject)Instantiate(pooledObject);
+            GameObject obj = Instantiate(pooledObject);
             pooledObjects.Add(new PoolObject(obj, false));
             return obj;
         }

@@ -94,7 +94,7 @@ public class Obstacle : MonoBehaviour
         ObstacleData = obstacleData;
         this.visualWorld = visualWorld;
         // Read once, so a later change in camera size or aspect is not picked up.
-        cameraWidth = (Camera.main.orthographicSize * Camera.main.aspect);
+        cameraWidth = Camera.main.orthographicSize * Camera.main.aspect;
         SpawnBlocks(startPosition);
         SpawnTriggers(startPosition, obstacleData);
         initialized = true;

@@ -119,7 +119,6 @@ public class PlayerDeathCheck : MonoBehaviour
 
     IEnumerator DeathAnimation()
     {
-        Rigidbody2D rbody = GetComponent<Rigidbody2D>();
         rbody.velocity = Vector3.zero;
         // Kinematic so physics no longer moves the ball during the death animation.
         rbody.isKinematic = true;

@@ -61,7 +61,7 @@ public class UIManager : MonoBehaviour {
     void ShowGameOverScreen() {
         // Reads the "Highscore" preference each time the screen opens, 0 if never saved.
         HighScore.text = PlayerPrefs.GetInt("Highscore", 0).ToString();
-        ActivateScreen((GameOverScreen.gameObject), true);
+        ActivateScreen(GameOverScreen.gameObject, true);
         SetScreenShown(GameOverScreen, true);  
     }
 
