@@ -21,14 +21,14 @@ public class CameraFollow : MonoBehaviour
     {
         Events.playerDied += PlayerDied;
         Events.coinTouched += GemPickup;
-        Events.hoopTouched += HookPickup;
+        Events.hoopTouched += HoopPickup;
     }
 
     private void OnDisable()
     {
         Events.playerDied -= PlayerDied;
         Events.coinTouched -= GemPickup;
-        Events.hoopTouched -= HookPickup;
+        Events.hoopTouched -= HoopPickup;
     }
 
     private void Awake()
@@ -60,7 +60,7 @@ public class CameraFollow : MonoBehaviour
         ShakeCamera(1f, 0.2f);
     }
 
-    void HookPickup()
+    void HoopPickup()
     {
         ShakeCamera(0.5f, 0.1f);
     }
@@ -98,7 +98,7 @@ public class CameraFollow : MonoBehaviour
     {
         isRunning = true;
 
-        Quaternion startRotatoin = transform.localRotation;
+        Quaternion startRotation = transform.localRotation;
 
         while (shakeDuration > 0.01f)
         {
@@ -126,7 +126,7 @@ public class CameraFollow : MonoBehaviour
         }
 
         // This restores the rotation captured when this shake started.
-        transform.localRotation = startRotatoin;
+        transform.localRotation = startRotation;
         isRunning = false;
     }
 

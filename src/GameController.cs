@@ -135,10 +135,10 @@ public class GameController : MonoBehaviour {
         }
         // Past the last world, every further hoop raises timeScale by 0.01.
         if (currentWorld >= Enums.WorldCount) {
-            increaseSpeedWorld3();
+            increaseSpeedPastLastWorld();
         }
     }
-    void increaseSpeedWorld3() {
+    void increaseSpeedPastLastWorld() {
         Debug.Log("Increasing speed by 0.01");
         Time.timeScale+=0.01f;
     }

@@ -52,7 +52,7 @@ public class ScrollRectSnap : MonoBehaviour, IBeginDragHandler, IEndDragHandler
         if (scrollingToTarget) {
             // Panel x is the negative of the element's anchored x so that element sits under the
             // center.
-            LerpToscrollElements(-scrollElements[targetRect].anchoredPosition.x);
+            LerpToScrollElement(-scrollElements[targetRect].anchoredPosition.x);
             // The targeted scroll ends within 5 units of center; until then it overrides the
             // nearest-element snap.
             if (distance[targetRect] < 5)
@@ -75,7 +75,7 @@ public class ScrollRectSnap : MonoBehaviour, IBeginDragHandler, IEndDragHandler
 
         if (!dragging && !scrollingToTarget)
         {
-            LerpToscrollElements(-scrollElements[minButtonNum].anchoredPosition.x);
+            LerpToScrollElement(-scrollElements[minButtonNum].anchoredPosition.x);
         }
 
         // Above 300 units per second of scroll the center marker is hidden.
@@ -95,7 +95,7 @@ public class ScrollRectSnap : MonoBehaviour, IBeginDragHandler, IEndDragHandler
     }
 
 
-    void LerpToscrollElements(float position)
+    void LerpToScrollElement(float position)
     {
 
         // Frame-rate-dependent approach; with snappingSpeed 10 at 60 fps it closes about a sixth
