@@ -100,7 +100,7 @@ public class BlockAnimationController : MonoBehaviour
             return;
         }
 
-        if (coll.gameObject.tag == "Player")
+        if (coll.gameObject.tag == Enums.Tags.Player)
         {
             TriggerHit(Enums.BlockAnimationStartTrigger.Player);
         }
@@ -113,7 +113,7 @@ public class BlockAnimationController : MonoBehaviour
             return;
         }
 
-        if (coll.tag != "BlockAnimTrigger")
+        if (coll.tag != Enums.Tags.BlockAnimTrigger)
         {
             return;
         }

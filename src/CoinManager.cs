@@ -15,7 +15,7 @@ public class CoinManager : MonoBehaviour
     {
         // Only objects tagged Player collect the coin. The sound and animation start before the
         // event is raised.
-        if (other.gameObject.tag == "Player")
+        if (other.gameObject.tag == Enums.Tags.Player)
         {
             PickupCoin();
 			Events.OnCoinTouched ();

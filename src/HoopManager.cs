@@ -19,13 +19,13 @@ public class HoopManager : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        PlayerTransform = GameObject.FindGameObjectWithTag("Player").transform;
+        PlayerTransform = GameObject.FindGameObjectWithTag(Enums.Tags.Player).transform;
         animator = GetComponent<Animator>();
         gController = GameObject.FindGameObjectWithTag("GameController").GetComponent<GameController>();
     }
 
     void OnTriggerEnter2D(Collider2D other) {
-        if (other.gameObject.tag == "Player") {
+        if (other.gameObject.tag == Enums.Tags.Player) {
             // Only a player moving down through the hoop counts, so rising through it is ignored.
             if (other.attachedRigidbody.velocity.y > 0) {
                 return;

@@ -6,7 +6,7 @@ public class NewWorldTrigger : MonoBehaviour {
     private void OnTriggerEnter2D(Collider2D coll) {
         // Only a BlockAnimTrigger collider on an object named Player counts, and the trigger fires
         // once and then removes itself.
-        if (triggered || !coll.tag.Equals("BlockAnimTrigger") || !coll.name.Equals("Player")) {
+        if (triggered || !coll.tag.Equals(Enums.Tags.BlockAnimTrigger) || !coll.name.Equals("Player")) {
             return;
         }
         
