@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One test for each job in shared/JOBS.md, played through the host example's scene.</summary>
+/// <summary>One test for each thing the game lets a player do, played through the host example's scene.</summary>
 public class JobTests
 {
     [Fact]
